@@ -26,8 +26,6 @@ public class Item : MonoBehaviour
 
 public class Backpack : MonoBehaviour { }
 
-public class LootData : MonoBehaviour { }
-
 public class ItemInstanceData { }
 
 public class ItemDatabase

@@ -127,9 +127,3 @@ namespace UnityEngine
         public static string TextField(string text) => Control("", text);
     }
 }
-
-namespace UnityEngine.InputSystem
-{
-    // Only named by a using in ItemSpawner.cs.
-    public class Keyboard { }
-}

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.InputSystem;
 
 namespace ItemSpawner
 {
@@ -84,7 +83,6 @@ namespace ItemSpawner
             // Nothing is given while offline or before the local character exists.
             if (!PhotonNetwork.IsConnected || !Character.localCharacter) return;
 
-            LootData itemLootData = item.GetComponent<LootData>();
             try
             {
                 // A backpack goes to an empty backpack slot; otherwise the first empty item slot
