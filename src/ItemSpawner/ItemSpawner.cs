@@ -34,7 +34,7 @@ namespace ItemSpawner
                 // Only the master client spawns items, so each player gets one item per cycle
                 // rather than one from every client.
                 try { if (PhotonNetwork.LocalPlayer.IsMasterClient) SpawnARandomItem(); }
-                catch (System.Exception ex) { RandomItemGenerating.Plugin.Log.LogWarning("[ERROR] Spawning logic failed: " + ex.Message); }
+                catch (Exception ex) { RandomItemGenerating.Plugin.Log.LogWarning("[ERROR] Spawning logic failed: " + ex.Message); }
 
                 // The interval is read again on every pass, so a change made in the panel applies
                 // from the next cycle.
@@ -87,7 +87,7 @@ namespace ItemSpawner
             {
                 // A backpack goes to an empty backpack slot; otherwise the first empty item slot
                 // is used, and a full inventory gets nothing.
-                if (item.gameObject.GetComponent<Backpack>() != null && ((ItemSlot)player.player.backpackSlot).IsEmpty())
+                if (item.gameObject.GetComponent<Backpack>() != null && player.player.backpackSlot.IsEmpty())
                 {
                     ItemSlot back = default;
                     player.player.AddItem(item.itemID, null, ref back);

@@ -30,10 +30,8 @@ namespace RandomItemGenerating
         private ConfigEntry<string> configDisabledItems;
         private ConfigEntry<KeyCode> configToggleKey;
 
-        private static Plugin _instance;
-
-        internal new static ManualLogSource Log { get; private set; }
-        public static Plugin Instance { get => _instance; private set => _instance = value; }
+        internal static ManualLogSource Log { get; private set; }
+        public static Plugin Instance { get; private set; }
 
         private void Awake()
         {
@@ -55,9 +53,9 @@ namespace RandomItemGenerating
             // properties below read their values through it.
             Instance = this;
 
-            Log = base.Logger;
+            Log = Logger;
 
-            Log.LogInfo($"Plugin {RandomItemGenerating.Plugin.Name} is loaded!");
+            Log.LogInfo($"Plugin {Name} is loaded!");
 
             // 1. Create a new empty GameObject to hold both scripts.
             GameObject spawnerGameObject = new GameObject("ItemSpawnerHost");
