@@ -46,15 +46,12 @@ namespace ItemSpawner
         {
             try
             {
-                Item item = new Item();
+                Item item = null;
 
                 // An empty pool skips the whole cycle, since Random.Next on zero length would give
                 // an index into an empty array.
                 if (RandomItemGeneratingGUI.RandomItemGeneratingGUI.spawningRandomItemPool.Length != 0)
                 {
-                    // Initialize to a safe default
-                    int randomItemInt = 0;
-
                     var playerCharacters = Character.AllCharacters
                         .Where(plr => plr != null && plr.gameObject.activeSelf)
                         .ToList();
@@ -65,8 +62,7 @@ namespace ItemSpawner
                         // player and reused for the rest.
                         if (i == 0 || RandomItemGenerating.Plugin.sameItemForAll == false)
                         {
-                            randomItemInt = random.Next(0, RandomItemGeneratingGUI.RandomItemGeneratingGUI.spawningRandomItemPool.Length);
-                            item = RandomItemGeneratingGUI.RandomItemGeneratingGUI.spawningRandomItemPool[randomItemInt];
+                            item = RandomItemGeneratingGUI.RandomItemGeneratingGUI.spawningRandomItemPool[random.Next(0, RandomItemGeneratingGUI.RandomItemGeneratingGUI.spawningRandomItemPool.Length)];
                         }
                         Spawn(item, playerCharacters[i]);
                     }
