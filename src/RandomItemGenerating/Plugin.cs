@@ -57,13 +57,13 @@ namespace RandomItemGenerating
 
             Log.LogInfo($"Plugin {Name} is loaded!");
 
-            // 1. Create a new empty GameObject to hold both scripts.
+            // Create a new empty GameObject to hold both scripts.
             GameObject spawnerGameObject = new GameObject("ItemSpawnerHost");
 
-            // 2. Add the ItemSpawner component.
+            // Add the ItemSpawner component.
             spawnerGameObject.AddComponent<ItemSpawner.ItemSpawner>();
 
-            // 3. Add the RandomItemGeneratingGUI component.
+            // Add the RandomItemGeneratingGUI component.
             spawnerGameObject.AddComponent<RandomItemGeneratingGUI.RandomItemGeneratingGUI>();
 
             // Prevent the GameObject from being destroyed when scenes change
