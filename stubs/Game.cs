@@ -61,7 +61,7 @@ public class Player
     public void AddItem(ushort itemID, ItemInstanceData instanceData, ref ItemSlot slot)
     {
         Item item = ItemDatabase.Instance.Objects.First(i => i.itemID == itemID);
-        slot = item.GetComponent<Backpack>() && backpackSlot.IsEmpty() ? backpackSlot : itemSlots.FirstOrDefault(s => s.IsEmpty());
+        slot = item.gameObject.GetComponent<Backpack>() && backpackSlot.IsEmpty() ? backpackSlot : itemSlots.FirstOrDefault(s => s.IsEmpty());
         if (slot != null) slot.item = item;
     }
 }
